@@ -1,0 +1,16 @@
+using UnityEngine;
+using FullSerializer;
+
+/// <summary>
+/// Empty MonoBehaviour with no behaviour of its own.
+/// </summary>
+public class CPB : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+	}
+
+    // Update is called once per frame
+    void Update () {
+	}
+}
