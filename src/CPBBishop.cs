@@ -53,7 +53,7 @@ public class CPBBishop : CPBPiece
                     isOriginPiece = true;
                 }
                 pinnedHelperReturn helperAnswer = pinnedHelper(t, originTID, destTID, kingTID);
-                if (helperAnswer == pinnedHelperReturn.morePiecesInTheWay)
+                if (helperAnswer == pinnedHelperReturn.shouldBreak)
                 {
                     break;
                 }

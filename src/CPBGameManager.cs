@@ -275,7 +275,7 @@ public class CPBGameManager : Singleton<CPBGameManager>
             // 30 s penalty and a 0.02 s frame, 30.02 s comes off the clock.
             lastUpdateTime -= CPBDefaults.timeLossForPuzzleSkip;
             checkBoxes.puzzleFinished(true);
-            moveLog.puzzleFinished(false);
+            moveLog.puzzleFinished(false, 0);
             Singleton<CPBAnalytics>.Instance.LogEventPuzzleSkipped();
             Singleton<CPBAnalytics>.Instance.puzzleReport(false,true,PR_wrongMoveCount, Time.time - PR_LoadTime,currentScore - PR_startScore,PR_hints_used,board.puzzle.plyCount);  
             animationController.SetTrigger("SkipPuzzle");
@@ -383,7 +383,7 @@ public class CPBGameManager : Singleton<CPBGameManager>
 		currentScore += score;
         scoreCard.puzzleCompleteScore += CPBDefaults.puzzleCompleteScore;
         moveLog.puzzleFinished(true, score);
-        checkBoxes.puzzleFinished();
+        checkBoxes.puzzleFinished(false);
         Singleton<CPBAnalytics>.Instance.LogEventPuzzleSolved(currentScore - PR_startScore);
         Singleton<CPBAnalytics>.Instance.puzzleReport(true, false, PR_wrongMoveCount, Time.time - PR_LoadTime, currentScore - PR_startScore, PR_hints_used, board.puzzle.plyCount);
         skillzDelegate.updateCurrentScore(currentScore);
