@@ -39,7 +39,7 @@ public class CPBNetwork : Singleton<CPBNetwork>
 
     public void debug()
     {
-        StartCoroutine(GetRequest("https://api-prod.gameserver.example/api/v1/puzzlesets/?format=json", (UnityWebRequest wr) =>
+        StartCoroutine(GetRequest(rootURL + "puzzlesets/?format=json", (UnityWebRequest wr) =>
         {
             // JsonUtility cannot parse a top-level array, so the bare array is wrapped in an
             // object whose key matches the puzzlesets field.
@@ -53,7 +53,7 @@ public class CPBNetwork : Singleton<CPBNetwork>
     {
         get
         {
-            return "https://api-prod.gameserver.example/api/v1/";
+            return CPBSettings.Instance.serverRootURL;
         }
     }
 

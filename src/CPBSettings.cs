@@ -3,6 +3,11 @@ using UnityEngine;
 public class CPBSettings
 {
 	static CPBSettings instance;
+
+	/// <summary>
+	/// Root URL of the puzzle server; CPBNetwork builds every request from it.
+	/// </summary>
+	public string serverRootURL = "https://api-prod.gameserver.example/api/v1/";
 	
 	/// <summary>
 	/// Private, so Instance is the only source of this object.
