@@ -45,7 +45,7 @@ public class Session
             case "next": Press("Next"); break;
             case "tap": Tap(arg.ToUpperInvariant()); break;
             case "promote":
-                if (Board.pawnChangePanel.isVisible) Press("Promote " + arg.ToUpperInvariant());
+                if (PromotionOpen) Press("Promote " + arg.ToUpperInvariant());
                 else Console.WriteLine("(no promotion to choose)");
                 break;
             case "pause": EngineLoop.Broadcast("OnApplicationFocus", false); break;
@@ -71,6 +71,12 @@ public class Session
 
     CPBBoard Board { get { return scene.board.GetComponent<CPBBoard>(); } }
 
+    /// <summary>The promotion panel is shown and done growing.</summary>
+    bool PromotionOpen
+    {
+        get { return Board.pawnChangePanel.isVisible && Board.pawnChangePanel.transform.localScale.x >= 0.0399f; }
+    }
+
     void Press(string button)
     {
         if (!scene.buttons[button].Press()) Console.WriteLine("(" + button + " can't be pressed now)");
@@ -89,17 +95,18 @@ public class Session
         else tile.SendMessage("OnMouseDown");
     }
 
-    /// <summary>Runs frames until the game waits for the player again, at most ten seconds.</summary>
+    /// <summary>Runs frames until the game has waited for the player for three frames, at most ten seconds.</summary>
     void Settle()
     {
-        string[] resting = { "Menu", "Idle", "LoadingError", "ScoreScreen" };
-        for (int frame = 0; frame < 10 / FrameTime; frame++)
+        string[] restingStates = { "Menu", "Idle", "LoadingError", "ScoreScreen" };
+        int still = 0;
+        for (int frame = 0; frame < 10 / FrameTime && still < 3; frame++)
         {
             step();
-            if (frame < 2) continue;
-            if (Board.pawnChangePanel.isVisible) return;
+            if (PromotionOpen) return;
             AnimatorStateInfo state = scene.gameAnimator.GetCurrentAnimatorStateInfo(0);
-            if (!Board.isMoving && !Singleton<CPBNetwork>.Instance.isMakingNetworkCall && resting.Any(state.IsName)) return;
+            bool resting = !Board.isMoving && !Singleton<CPBNetwork>.Instance.isMakingNetworkCall && restingStates.Any(state.IsName);
+            still = resting ? still + 1 : 0;
         }
     }
 
@@ -156,7 +163,7 @@ public class Session
             }
             o.AppendLine("[X] selected  *: possible move  x: tried  !X! hint");
         }
-        if (board.pawnChangePanel.isVisible) o.AppendLine("Promote: promote q|r|b|n");
+        if (PromotionOpen) o.AppendLine("Promote: promote q|r|b|n");
         List<string> rows = new List<string>();
         foreach (Transform row in scene.moveLogContent.transform)
         {

@@ -181,10 +181,6 @@ public class CPBAnalytics : Singleton<CPBAnalytics>
         }
     }
 
-    /// <summary>
-    /// This sends the same "puzzle_solved" event_type as LogEventPuzzleSolved, so time-outs and
-    /// solves look alike in analytics.
-    /// </summary>
     public void LogEventPuzzleTimeOut(int ScoreDelta)
     {
         if (!inUinity())
@@ -192,7 +188,7 @@ public class CPBAnalytics : Singleton<CPBAnalytics>
             Parameter[] parms = standardParams();
 
             Parameter[] episodeParms = new Parameter[] {
-                            new Parameter("event_type", "puzzle_solved"),
+                            new Parameter("event_type", "puzzle_timeout"),
                             new Parameter("score_delta", ScoreDelta+"")
                         };
 

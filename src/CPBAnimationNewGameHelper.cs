@@ -24,6 +24,7 @@ public class CPBAnimationNewGameHelper : StateMachineBehaviour
         Singleton<CPBGameManager>.Instance.sumbitScoreBtn.reset();
         countDownStage = max;
         Singleton<CPBGameManager>.Instance.SFX.playCountDown(countDownStage);
+        Singleton<CPBGameManager>.Instance.overlayDisplay.startGameCountDown();
 
     }
    

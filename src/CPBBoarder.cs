@@ -13,7 +13,7 @@ public class CPBBoarder : MonoBehaviour {
     {
         get
         {
-            return gameObject.GetComponent<SpriteRenderer>().sprite.name.Substring(11, 1);
+            return gameObject.GetComponent<SpriteRenderer>().sprite.name.Substring(12, 1);
         }
         set
         {

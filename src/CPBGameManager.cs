@@ -111,7 +111,7 @@ public class CPBGameManager : Singleton<CPBGameManager>
     string MR_name;
     string MR_skillz_dificulty;
 
-    void start()
+    void Start()
     {
         Singleton<CPBAnalytics>.Instance.CheckAndFixDependenciesAsync();
     }
@@ -247,6 +247,7 @@ public class CPBGameManager : Singleton<CPBGameManager>
             speedBonusIndicator.reset();
             board.puzzle = puzzles[0];
             moveLog.newPuzzle(checkBoxes.currentPuzzle + 1, checkBoxes.totalPuzzles, board.puzzle.startingMoveIsBlack, board.puzzle.turns);
+            stipulation.stipulation = board.puzzle.stipulation;
             //monitoring Statistics
             PR_LoadTime = Time.time;
             // The PR_ statistics are per puzzle. PR_startScore is the baseline for every

@@ -195,9 +195,7 @@ public class CPBKing : CPBPiece
                            board.tiles["A8"].piece.isBlack &&
                            board.tiles["A8"].piece.kind == "Rook")
                     {
-                        // Queen side adds the rook's corner as the target, unlike the king side,
-                        // which adds the G square.
-                        posMoves.Add("A8");
+                        posMoves.Add("C8");
                     }
                 }
             }
@@ -224,7 +222,7 @@ public class CPBKing : CPBPiece
                            !board.tiles["A1"].piece.isBlack &&
                            board.tiles["A1"].piece.kind == "Rook")
                     {
-                        posMoves.Add("A1");
+                        posMoves.Add("C1");
                     }
                 }
             }

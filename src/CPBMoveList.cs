@@ -207,8 +207,8 @@ public class CPBMoveList
         //default castle code
         isCastle = false;
         isQueenSide = false;
-        // Castling is checked before any other parsing because it has no destination square or
-        // piece letter.
+        // Castling is checked before any other parsing because its text has no destination square
+        // or piece letter; the king's are set here.
         if (code =="O-O" ||
             code == "O-O-O" || 
             code == "O-O+" || 
@@ -218,6 +218,9 @@ public class CPBMoveList
         {
             isCastle = true;
             isQueenSide = code.StartsWith("O-O-O");
+            pieceCode = 'K';
+            destID = (isQueenSide ? "C" : "G") + (isBlack ? "8" : "1");
+            originColOrRow = '0';
             if (code[code.Length - 1] == '#') {
                 _isPuzzleEnd = true;
             }

@@ -13,9 +13,10 @@ public class CPBRetryLoadButton : MonoBehaviour
     }
 
     /// <summary>
-    /// Passing null to newGame restarts loading from scratch; used when the puzzle fetch failed.
+    /// Passing null to newGameByID loads the last requested set again; used when the puzzle fetch
+    /// failed.
     /// </summary>
     public void retryLoadPuzzles() {
-        Singleton<CPBGameManager>.Instance.newGame(null);
+        Singleton<CPBGameManager>.Instance.newGameByID(null);
     }
 }
