@@ -160,7 +160,11 @@ public class GameScene
 
         GameObject retry = Root("Retry");
         AddButton(retry, retry.AddComponent<CPBRetryLoadButton>().retryLoadPuzzles);
-        TextChild(Root("Loading Error Panel"), "Message", "Could not load the puzzles");
+        // Hidden until the LoadingError state shows it.
+        GameObject errorPanel = GameObject.CreateUI("Loading Error Panel");
+        errorPanel.SetActive(false);
+        TextChild(errorPanel, "Message", "Could not load the puzzles");
+        gameAnimator.runtimeAnimatorController.Shows("LoadingError", errorPanel);
 
         GameObject tutorial = Root("Tutorial");
         CPBTutorialButton pages = tutorial.AddComponent<CPBTutorialButton>();

@@ -126,8 +126,8 @@ public class Session
         CPBOverlayDisplay overlay = scene.overlay.GetComponent<CPBOverlayDisplay>();
         if (overlay.loadingText.enabled) o.AppendLine(overlay.loadingText.text);
         if (overlay.gameStartCountDownText.enabled) o.AppendLine("Starting in " + overlay.gameStartCountDownText.text);
-        if (scene.gameAnimator.GetCurrentAnimatorStateInfo(0).IsName("LoadingError"))
-            o.AppendLine(Text(GameObject.Find("Loading Error Panel") ?? scene.camera, "Message") + " - retry");
+        GameObject errorPanel = GameObject.Find("Loading Error Panel");
+        if (errorPanel != null) o.AppendLine(Text(errorPanel, "Message") + " - retry");
         if (screen == "MENU") o.AppendLine("Play | Tutorial | Debug: puzzle, handcrafted, sets");
         if (screen == "TUTORIAL")
         {

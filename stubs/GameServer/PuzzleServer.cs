@@ -11,6 +11,8 @@ public class PuzzleServer : IDisposable
     readonly List<JsonObject> puzzles;
     /// <summary>The match reports received, as posted in the form field "data".</summary>
     public readonly List<string> results = new List<string>();
+    /// <summary>The paths and queries asked for, in order.</summary>
+    public readonly List<string> requests = new List<string>();
     public int port { get; }
 
     public PuzzleServer(int port)
@@ -47,6 +49,7 @@ public class PuzzleServer : IDisposable
 
     void Answer(HttpListenerContext context)
     {
+        lock (requests) requests.Add(context.Request.Url.PathAndQuery);
         string[] parts = context.Request.Url.AbsolutePath.Trim('/').Split('/');
         if (parts.Length < 3 || parts[0] != "api" || parts[1] != "v1")
         {

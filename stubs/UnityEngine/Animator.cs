@@ -32,6 +32,7 @@ namespace UnityEngine
             public string name;
             public float length;
             public StateMachineBehaviour[] behaviours;
+            public List<GameObject> shows = new List<GameObject>();
         }
 
         internal class Transition
@@ -51,6 +52,13 @@ namespace UnityEngine
         public RuntimeAnimatorController AddTransition(string from, string to, string trigger = null)
         {
             transitions.Add(new Transition { from = from, to = to, trigger = trigger });
+            return this;
+        }
+
+        /// <summary>Entering the state sets the object active, as a clip that animates it would.</summary>
+        public RuntimeAnimatorController Shows(string state, GameObject go)
+        {
+            states.First(s => s.name == state).shows.Add(go);
             return this;
         }
 
@@ -115,6 +123,7 @@ namespace UnityEngine
         {
             current = state;
             stateTime = 0;
+            foreach (GameObject go in state.shows) go.SetActive(true);
             AnimatorStateInfo info = GetCurrentAnimatorStateInfo(0);
             foreach (StateMachineBehaviour b in state.behaviours) EngineLoop.Call(() => b.OnStateEnter(this, info, 0));
         }

@@ -1,0 +1,142 @@
+using System.Net;
+using System.Net.Sockets;
+using Firebase.Analytics;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The scene Host builds, frames stepped by a fixed step, the puzzle server stand-in on a free
+/// loopback port, PlayerPrefs in a file of the test's own, and the stand-ins' records cleared.
+/// </summary>
+public class GameTest : IDisposable
+{
+    public const float Step = 1f / 30;
+    public static readonly PuzzleServer Server = new PuzzleServer(FreePort());
+    public GameScene scene;
+    public Session player;
+
+    public GameTest()
+    {
+        EngineLoop.UnloadScene();
+        Application.platform = RuntimePlatform.LinuxPlayer;
+        PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "cpb-test-prefs-" + Guid.NewGuid().ToString("N") + ".json");
+        CPBSettings.Instance.serverRootURL = "http://127.0.0.1:" + Server.port + "/api/v1/";
+        SkillzCrossPlatform.Clear();
+        SkillzCrossPlatform.gameParams.Clear();
+        SkillzCrossPlatform.difficulty = 1;
+        FirebaseAnalytics.events.Clear();
+        lock (Server.results) Server.results.Clear();
+        lock (Server.requests) Server.requests.Clear();
+        scene = GameScene.Build();
+        player = new Session(scene, Frame);
+        Frames(1);
+    }
+
+    /// <summary>One frame of a fixed step, after the requests out have been answered (in frames that take no game time).</summary>
+    public static void Frame()
+    {
+        for (int i = 0; i < 5000 && Singleton<CPBNetwork>.Instance.isMakingNetworkCall; i++)
+        {
+            Thread.Sleep(1);
+            EngineLoop.RunFrame(0);
+        }
+        EngineLoop.RunFrame(Step);
+    }
+
+    public static int FreePort()
+    {
+        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return port;
+    }
+
+    public void Dispose()
+    {
+        EngineLoop.UnloadScene();
+        PlayerPrefs.DeleteAll();
+    }
+
+    public CPBGameManager Game { get { return Singleton<CPBGameManager>.Instance; } }
+    public CPBBoard Board { get { return Game.board; } }
+
+    public void Frames(int count)
+    {
+        for (int i = 0; i < count; i++) Frame();
+    }
+
+    public void Do(params string[] commands)
+    {
+        foreach (string c in commands) player.Execute(c);
+    }
+
+    public bool InState(string name) { return scene.gameAnimator.GetCurrentAnimatorStateInfo(0).IsName(name); }
+
+    /// <summary>Runs frames until done, at most maxFrames.</summary>
+    public void PlayUntil(Func<bool> done, int maxFrames = 600)
+    {
+        for (int i = 0; i < maxFrames && !done(); i++) Frames(1);
+    }
+
+    public string[] Events(string eventType)
+    {
+        return FirebaseAnalytics.events
+            .Where(e => e.Value.Any(p => p.Name == "event_type" && (string)p.Value == eventType))
+            .Select(e => string.Join(",", e.Value.Select(p => p.Name + "=" + p.Value))).ToArray();
+    }
+
+    public string[] LogRows()
+    {
+        List<string> rows = new List<string>();
+        foreach (Transform row in scene.moveLogContent.transform)
+        {
+            if (row.GetComponent<CPBNewPuzzleLog>() is CPBNewPuzzleLog start) rows.Add(start.msgText.text);
+            if (row.GetComponent<CPBPuzzleFinished>() is CPBPuzzleFinished end) rows.Add((end.msgText.text + " " + end.scoreDeltaText.text).Trim());
+            if (row.GetComponent<CPBMoveRecord>() is CPBMoveRecord move)
+                rows.Add((move.moveCountText.text + " " + move.fromIDText.text + "-" + move.toIDText.text + " " + move.scoreDeltaText.text).Trim());
+        }
+        return rows.ToArray();
+    }
+
+    public string[] Marked()
+    {
+        return Board.tiles.Values.Where(t => t.isPosibleMove).Select(t => t.id).OrderBy(id => id).ToArray();
+    }
+
+    /// <summary>Loads a position as the current puzzle through the debug loader's path.</summary>
+    public void LoadPuzzle(string fen, string moves, string plycount = "1")
+    {
+        Game.debugHandCraftedPuzzles();
+        PlayUntil(() => InState("Idle"));
+        Board.puzzle = new CPBPuzzle(new CPBPuzzleJSON { id = "t", fen = fen, plycount = plycount, pgn = "[FEN \"" + fen + "\"]\n\n" + moves });
+    }
+
+    /// <summary>Plays the first line of the puzzle's tree by taps, as a player finds it.</summary>
+    public void PlaySolverMove()
+    {
+        CPBMoveList move = Board.puzzle.currentMove.children[0];
+        CPBPiece piece = Board.pieces.First(p => p.isBlack == Game.toMoveIcon.isBlack &&
+            p.kind == CPBDefaults.syntaxChange[move.isCastle ? 'K' : move.pieceCode] &&
+            (move.originColOrRow == '0' || p.tile.id.IndexOf(move.originColOrRow) >= 0) &&
+            Legal(p).Contains(move.destID));
+        Do("tap " + piece.tile.id, "tap " + move.destID);
+        if (move.charPawnChangeCode != '!' && move.charPawnChangeCode != '\0') Do("promote " + move.charPawnChangeCode);
+    }
+
+    public string[] Legal(CPBPiece piece)
+    {
+        piece.AIisLookingAt = true;
+        string[] moves = piece.calculatePosibleMoves(Board);
+        piece.AIisLookingAt = false;
+        return moves;
+    }
+
+    public static string TextOf(string objectName, string child = null)
+    {
+        GameObject go = GameObject.Find(objectName);
+        if (child == null) return go.GetComponent<Text>().text;
+        foreach (Transform t in go.transform) if (t.gameObject.name == child) return t.GetComponent<Text>().text;
+        return null;
+    }
+}
