@@ -5,7 +5,7 @@ using System.Threading;
 using UnityEngine;
 
 /// <summary>
-/// Plays Unity's part: builds the scene, runs frames by wall-clock time (about 30 a second) and
+/// Plays Unity's part: builds the scene, runs frames by wall-clock time (30 a second) and
 /// executes the commands typed on standard input on the frame loop.
 /// Arguments: [--port N] (default 8765) [--no-server] [--editor].
 /// </summary>
@@ -45,18 +45,21 @@ public static class Program
             Console.WriteLine("> " + command);
             if (!session.Execute(command)) break;
             Console.Write(session.Screen());
-            lastFrame = clock.Elapsed.TotalSeconds;
         }
         server?.Dispose();
     }
 
-    /// <summary>Runs one frame with the time that passed since the last one.</summary>
+    /// <summary>
+    /// Runs one frame of 1/30 s when its time on the wall clock has come, so game time keeps pace
+    /// with the wall clock; frames more than a quarter second late are dropped.
+    /// </summary>
     static void WallClockFrame()
     {
-        double wait = lastFrame + Session.FrameTime - clock.Elapsed.TotalSeconds;
-        if (wait > 0) Thread.Sleep(TimeSpan.FromSeconds(wait));
         double now = clock.Elapsed.TotalSeconds;
-        EngineLoop.RunFrame((float)Math.Min(now - lastFrame, 0.25));
-        lastFrame = now;
+        if (now - lastFrame > 0.25) lastFrame = now - Session.FrameTime;
+        double wait = lastFrame + Session.FrameTime - now;
+        if (wait > 0) Thread.Sleep(TimeSpan.FromSeconds(wait));
+        EngineLoop.RunFrame(Session.FrameTime);
+        lastFrame += Session.FrameTime;
     }
 }
