@@ -47,7 +47,11 @@ public class JobTests : GameTest
     {
         // The difficulty asked is forced to 1 until three games were played.
         SkillzCrossPlatform.difficulty = 3;
-        Do("play");
+        Frames(10);
+        scene.buttons["Play"].Press();
+        EngineLoop.RunFrame(Step);
+        Assert.True(scene.overlay.GetComponent<CPBOverlayDisplay>().loadingText.enabled);
+        PlayUntil(() => InState("Idle"));
         Assert.Contains("/api/v1/puzzleset/" + SkillzCrossPlatform.currentMatch.ID + "/10/1/?format=json", Server.requests);
         PlayerPrefs.SetInt("NumberOfGamePlayed", 3);
 
