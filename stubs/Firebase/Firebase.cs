@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace Firebase
 {
-    public enum DependencyStatus { Available, UnavailableDisabled, UnavailableInvalid, UnavilableMissing, UnavailablePermission, UnavailableUpdaterequired, UnavailableUpdating, UnavailableOther }
+    public enum DependencyStatus { Available, UnavailableOther }
 
     public class FirebaseApp
     {
@@ -65,12 +65,9 @@ namespace Firebase.Auth
     public class FirebaseAuth
     {
         public static FirebaseAuth DefaultInstance { get; } = new FirebaseAuth();
-        public FirebaseUser CurrentUser { get; private set; }
-
         public Task<FirebaseUser> SignInAnonymouslyAsync()
         {
-            CurrentUser = new FirebaseUser { DisplayName = "", UserId = System.Guid.NewGuid().ToString("N") };
-            return Task.FromResult(CurrentUser);
+            return Task.FromResult(new FirebaseUser { DisplayName = "", UserId = System.Guid.NewGuid().ToString("N") });
         }
     }
 }

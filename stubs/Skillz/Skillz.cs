@@ -17,7 +17,6 @@ namespace SkillzSDK
     public class Player
     {
         public long ID;
-        public string DisplayName;
     }
 
     public interface SkillzMatchDelegate
@@ -36,7 +35,7 @@ public static class SkillzCrossPlatform
     public static int difficulty = 1;
     public static Dictionary<string, string> gameParams = new Dictionary<string, string>();
     public static float sfxVolume = 0.5f;
-    public static Player player = new Player { ID = 4242, DisplayName = "Player" };
+    public static Player player = new Player { ID = 4242 };
 
     public static Match currentMatch { get; private set; }
     public static bool matchInProgress { get; private set; }

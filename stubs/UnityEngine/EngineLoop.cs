@@ -150,13 +150,11 @@ namespace UnityEngine
         static double now;
         public static float time { get { return (float)now; } }
         public static float deltaTime { get; private set; }
-        public static int frameCount { get; private set; }
 
         internal static void Advance(float dt)
         {
             now += dt;
             deltaTime = dt;
-            frameCount++;
         }
     }
 }

@@ -17,7 +17,7 @@ namespace UnityEngine
         public static void Break() { Log("Debug.Break"); }
     }
 
-    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor }
+    public enum RuntimePlatform { OSXEditor, WindowsEditor, IPhonePlayer, LinuxPlayer }
 
     public static class Application
     {
@@ -142,9 +142,7 @@ namespace UnityEngine
 
     public class CanvasRenderer : Component
     {
-        float alpha = 1;
-        public void SetAlpha(float value) { alpha = value; }
-        public float GetAlpha() { return alpha; }
+        public void SetAlpha(float alpha) { }
     }
 
     public class AsyncOperation

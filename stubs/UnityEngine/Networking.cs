@@ -31,22 +31,19 @@ namespace UnityEngine.Networking
     {
         static HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         HttpRequestMessage request;
-        public string url { get; private set; }
         public bool isNetworkError { get; private set; }
-        public bool isHttpError { get; private set; }
         public string error { get; private set; }
-        public long responseCode { get; private set; }
         public DownloadHandler downloadHandler { get; } = new DownloadHandler();
 
         public static UnityWebRequest Get(string uri)
         {
-            return new UnityWebRequest { url = uri, request = new HttpRequestMessage(HttpMethod.Get, uri) };
+            return new UnityWebRequest { request = new HttpRequestMessage(HttpMethod.Get, uri) };
         }
 
         public static UnityWebRequest Post(string uri, WWWForm form)
         {
             HttpRequestMessage r = new HttpRequestMessage(HttpMethod.Post, uri) { Content = new FormUrlEncodedContent(form.fields) };
-            return new UnityWebRequest { url = uri, request = r };
+            return new UnityWebRequest { request = r };
         }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
@@ -60,13 +57,8 @@ namespace UnityEngine.Networking
             {
                 using (HttpResponseMessage response = await client.SendAsync(request))
                 {
-                    responseCode = (long)response.StatusCode;
                     downloadHandler.text = await response.Content.ReadAsStringAsync();
-                    if (!response.IsSuccessStatusCode)
-                    {
-                        isHttpError = true;
-                        error = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase;
-                    }
+                    if (!response.IsSuccessStatusCode) error = "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;
                 }
             }
             catch (Exception e)
