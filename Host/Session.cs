@@ -110,7 +110,8 @@ public class Session
         }
     }
 
-    static string Text(GameObject root, string child)
+    /// <summary>The text of the named child's Text.</summary>
+    public static string Text(GameObject root, string child)
     {
         foreach (Transform t in root.transform)
             if (t.gameObject.name == child) return t.GetComponent<Text>().text;
@@ -164,20 +165,31 @@ public class Session
             o.AppendLine("[X] selected  *: possible move  x: tried  !X! hint");
         }
         if (PromotionOpen) o.AppendLine("Promote: promote q|r|b|n");
+        string[] rows = LogRows();
+        foreach (string row in rows.Skip(Math.Max(0, rows.Length - 8))) o.AppendLine(row.StartsWith("Puzzle ") && row.Contains('/') ? row : "  " + row);
+        o.AppendLine("Puzzles " + string.Concat(Boxes().Select(b => b == "puzzleSolvedHex" ? "[v]" : b == "puzzleSkippedHex" ? "[s]" : "[ ]")));
+    }
+
+    /// <summary>The move log's rows, top to bottom, as their texts read.</summary>
+    public string[] LogRows()
+    {
         List<string> rows = new List<string>();
         foreach (Transform row in scene.moveLogContent.transform)
         {
             if (row.GetComponent<CPBNewPuzzleLog>() is CPBNewPuzzleLog start) rows.Add(start.msgText.text);
-            if (row.GetComponent<CPBPuzzleFinished>() is CPBPuzzleFinished end) rows.Add("  " + end.msgText.text + " " + end.scoreDeltaText.text);
+            if (row.GetComponent<CPBPuzzleFinished>() is CPBPuzzleFinished end) rows.Add((end.msgText.text + " " + end.scoreDeltaText.text).Trim());
             if (row.GetComponent<CPBMoveRecord>() is CPBMoveRecord move)
-                rows.Add("  " + move.moveCountText.text + " " + (move.isBlack ? "Black " : "White ") + move.pieceSymbol.sprite?.name + " " +
-                    move.fromIDText.text + "-" + move.toIDText.text + " " + move.scoreDeltaText.text);
+                rows.Add((move.moveCountText.text + " " + (move.isBlack ? "Black " : "White ") + move.pieceSymbol.sprite?.name + " " +
+                    move.fromIDText.text + "-" + move.toIDText.text + " " + move.scoreDeltaText.text).Trim());
         }
-        foreach (string row in rows.Skip(Math.Max(0, rows.Count - 8))) o.AppendLine(row);
-        IEnumerable<Image> boxes = scene.checkBoxes.GetComponentsInChildren<Image>()
-            .OrderBy(b => ((RectTransform)b.transform).anchoredPosition.x);
-        o.AppendLine("Puzzles " + string.Concat(boxes.Select(b =>
-            b.sprite?.name == "puzzleSolvedHex" ? "[v]" : b.sprite?.name == "puzzleSkippedHex" ? "[s]" : "[ ]")));
+        return rows.ToArray();
+    }
+
+    /// <summary>The puzzle boxes' sprite names, left to right.</summary>
+    public string[] Boxes()
+    {
+        return scene.checkBoxes.GetComponentsInChildren<Image>()
+            .OrderBy(b => ((RectTransform)b.transform).anchoredPosition.x).Select(b => b.sprite?.name).ToArray();
     }
 
     static string Square(CPBTile tile)

@@ -86,18 +86,7 @@ public class GameTest : IDisposable
             .Select(e => string.Join(",", e.Value.Select(p => p.Name + "=" + p.Value))).ToArray();
     }
 
-    public string[] LogRows()
-    {
-        List<string> rows = new List<string>();
-        foreach (Transform row in scene.moveLogContent.transform)
-        {
-            if (row.GetComponent<CPBNewPuzzleLog>() is CPBNewPuzzleLog start) rows.Add(start.msgText.text);
-            if (row.GetComponent<CPBPuzzleFinished>() is CPBPuzzleFinished end) rows.Add((end.msgText.text + " " + end.scoreDeltaText.text).Trim());
-            if (row.GetComponent<CPBMoveRecord>() is CPBMoveRecord move)
-                rows.Add((move.moveCountText.text + " " + move.fromIDText.text + "-" + move.toIDText.text + " " + move.scoreDeltaText.text).Trim());
-        }
-        return rows.ToArray();
-    }
+    public string[] LogRows() { return player.LogRows(); }
 
     public string[] Marked()
     {
@@ -135,8 +124,6 @@ public class GameTest : IDisposable
     public static string TextOf(string objectName, string child = null)
     {
         GameObject go = GameObject.Find(objectName);
-        if (child == null) return go.GetComponent<Text>().text;
-        foreach (Transform t in go.transform) if (t.gameObject.name == child) return t.GetComponent<Text>().text;
-        return null;
+        return child == null ? go.GetComponent<Text>().text : Session.Text(go, child);
     }
 }

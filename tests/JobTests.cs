@@ -134,8 +134,8 @@ public class JobTests : GameTest
         Assert.Equal("Rook", Board.tiles["D8"].piece.kind);
         Assert.True(Board.tiles["D8"].piece.isBlack);
         string[] log = LogRows();
-        Assert.Equal("1. D2-D8 +" + Game.currentScore, log[1]);
-        Assert.Equal("2. C8-D8", log[2]);
+        Assert.Equal("1. White Queen D2-D8 +" + Game.currentScore, log[1]);
+        Assert.Equal("2. Black Rook C8-D8", log[2]);
 
         int before = Game.currentScore;
         Do("tap d1", "tap d7");
@@ -177,7 +177,7 @@ public class JobTests : GameTest
         Assert.Contains("Puzzle Finished +400", LogRows());
         Assert.StartsWith("Puzzle 2/10 - ", LogRows().Last());
         Assert.Equal(400, Game.scoreCard.puzzleCompleteScore);
-        Assert.Equal("puzzleSolvedHex", scene.checkBoxes.GetComponentsInChildren<Image>().OrderBy(b => ((RectTransform)b.transform).anchoredPosition.x).First().sprite.name);
+        Assert.Equal("puzzleSolvedHex", player.Boxes()[0]);
 
         DebugPuzzle("67637");
         Do("tap a1", "tap a8");
@@ -209,7 +209,7 @@ public class JobTests : GameTest
         Assert.NotEqual(first, Pid);
         Assert.InRange(before - Game.clockDisplay.timeLeft, 10, 12);
         Assert.Contains("Puzzle Skipped (T-10s)", LogRows());
-        Assert.Equal("puzzleSkippedHex", scene.checkBoxes.GetComponentsInChildren<Image>().OrderBy(b => ((RectTransform)b.transform).anchoredPosition.x).First().sprite.name);
+        Assert.Equal("puzzleSkippedHex", player.Boxes()[0]);
 
         Game.clockDisplay.timeLeft = 10;
         Frames(2);
