@@ -71,16 +71,24 @@ namespace UnityEngine
             public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
         }
 
+        static Store store;
+        static string storePath;
+
+        /// <summary>The file is read once for each place it is kept in.</summary>
         static Store Read()
         {
-            return File.Exists(FilePath) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(FilePath)) : new Store();
+            if (storePath != FilePath)
+            {
+                store = File.Exists(FilePath) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(FilePath)) : new Store();
+                storePath = FilePath;
+            }
+            return store;
         }
 
         static void Write(Action<Store> change)
         {
-            Store s = Read();
-            change(s);
-            File.WriteAllText(FilePath, JsonSerializer.Serialize(s));
+            change(Read());
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(store));
         }
 
         public static int GetInt(string key, int defaultValue = 0) { return Read().ints.TryGetValue(key, out int v) ? v : defaultValue; }
@@ -89,7 +97,11 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { Write(s => s.ints[key] = value); }
         public static void SetFloat(string key, float value) { Write(s => s.floats[key] = value); }
         public static void SetString(string key, string value) { Write(s => s.strings[key] = value); }
-        public static void DeleteAll() { if (File.Exists(FilePath)) File.Delete(FilePath); }
+        public static void DeleteAll()
+        {
+            if (File.Exists(FilePath)) File.Delete(FilePath);
+            storePath = null;
+        }
         public static void Save() { }
     }
 
