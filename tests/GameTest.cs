@@ -32,15 +32,21 @@ public class GameTest : IDisposable
         Frames(1);
     }
 
-    /// <summary>One frame of a fixed step, after the requests out have been answered (in frames that take no game time).</summary>
+    /// <summary>One frame of a fixed step, after the requests out have been answered.</summary>
     public static void Frame()
+    {
+        Settle();
+        EngineLoop.RunFrame(Step);
+    }
+
+    /// <summary>Runs frames that take no game time until the requests out have been answered.</summary>
+    static void Settle()
     {
         for (int i = 0; i < 5000 && Singleton<CPBNetwork>.Instance.isMakingNetworkCall; i++)
         {
             Thread.Sleep(1);
             EngineLoop.RunFrame(0);
         }
-        EngineLoop.RunFrame(Step);
     }
 
     public static int FreePort()
@@ -54,6 +60,8 @@ public class GameTest : IDisposable
 
     public void Dispose()
     {
+        // A report still on its way would reach the next test's cleared records.
+        Settle();
         EngineLoop.UnloadScene();
         PlayerPrefs.DeleteAll();
     }
