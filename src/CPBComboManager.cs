@@ -43,12 +43,12 @@ public class CPBComboManager : MonoBehaviour
 
     /// <summary>
     /// A miss drops the streak to the bottom of the tier below, e.g. 9 becomes 5 (x3) and 4 becomes
-    /// 2 (x2), so one miss costs one tier.
+    /// 0 (x1), so one miss costs one tier.
     /// </summary>
     public void wrongMove() {
-        if(this.correct_count >= 6){
+        if(this.correct_count >= 8){
             this.correct_count = 5;
-        } else if(this.correct_count >= 3){
+        } else if(this.correct_count >= 5){
             this.correct_count = 2;
         } else if(this.correct_count >= 1){
             this.correct_count = 0;

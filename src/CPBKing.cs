@@ -188,7 +188,7 @@ public class CPBKing : CPBPiece
                         }
                     }
                     //black castle queen
-                    else if (!board.tiles["B8"].hasPiece &&
+                    if (!board.tiles["B8"].hasPiece &&
                            !board.tiles["C8"].hasPiece &&
                            !board.tiles["D8"].hasPiece &&
                             board.tiles["A8"].hasPiece &&
@@ -215,7 +215,7 @@ public class CPBKing : CPBPiece
                         }
                     }
                     //white castle queen
-                    else if (!board.tiles["B1"].hasPiece &&
+                    if (!board.tiles["B1"].hasPiece &&
                            !board.tiles["C1"].hasPiece &&
                            !board.tiles["D1"].hasPiece &&
                             board.tiles["A1"].hasPiece &&

@@ -221,6 +221,7 @@ public class CPBMoveList
             pieceCode = 'K';
             destID = (isQueenSide ? "C" : "G") + (isBlack ? "8" : "1");
             originColOrRow = '0';
+            charPawnChangeCode = '!';
             if (code[code.Length - 1] == '#') {
                 _isPuzzleEnd = true;
             }
@@ -231,6 +232,7 @@ public class CPBMoveList
         if (code.Length-1<0) {
             Debug.Log(String.Format("Broken code {0}|", code));
             Debug.Break();
+            return;
         }
         pieceCode = code[0]; 
      

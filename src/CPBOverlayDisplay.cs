@@ -29,13 +29,12 @@ public class CPBOverlayDisplay : MonoBehaviour
     }
 
     private bool countDownAnimatorIsPlaying() {
-        // True while the clip has not reached its end, comparing clip length in seconds to
-        // normalized time.
-        return CountDownAnimator.GetCurrentAnimatorStateInfo(0).length > CountDownAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime;
+        // True while the clip has not reached its end (normalized time 1).
+        return 1 > CountDownAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime;
     }
 
     private bool pannelAnimatorIsPlaying() {
-        return PanelAnimator.GetCurrentAnimatorStateInfo(0).length > PanelAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime;
+        return 1 > PanelAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime;
     }
 
     void Awake() {

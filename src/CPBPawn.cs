@@ -67,7 +67,7 @@ public class CPBPawn : CPBPiece {
                 }
 
                 //en-passant
-                if(row=='6') {
+                if(row=='5') {
 
                     //left
                     if(ci-1>=0) {
@@ -145,7 +145,7 @@ public class CPBPawn : CPBPiece {
                     if(ci-1>=0) {
                         myPosID = cols[ci-1].ToString()+rows[ri];
                         aWhiteTile = board.tiles[myPosID];
-                        if(aWhiteTile.hasPiece && aWhiteTile.piece.isBlack!=isBlack && aWhiteTile.piece.kind=="Pawn") {
+                        if(aWhiteTile.hasPiece && aWhiteTile.piece.didMoveLast && aWhiteTile.piece.isBlack!=isBlack && aWhiteTile.piece.kind=="Pawn") {
                             myPosID = cols[ci-1].ToString()+rows[ri-1];
                             aWhiteTile = board.tiles[myPosID];
                             if(!aWhiteTile.hasPiece) {
@@ -158,7 +158,7 @@ public class CPBPawn : CPBPiece {
                     if(ci+1 < cols.Length) {
                         myPosID = cols[ci+1].ToString()+rows[ri];
                         aWhiteTile = board.tiles[myPosID];
-                        if(aWhiteTile.hasPiece && aWhiteTile.piece.isBlack!=isBlack && aWhiteTile.piece.kind=="Pawn") {
+                        if(aWhiteTile.hasPiece && aWhiteTile.piece.didMoveLast && aWhiteTile.piece.isBlack!=isBlack && aWhiteTile.piece.kind=="Pawn") {
                             myPosID = cols[ci+1].ToString()+rows[ri-1];
                             aWhiteTile = board.tiles[myPosID];
                             if(!aWhiteTile.hasPiece) {

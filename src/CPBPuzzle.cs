@@ -145,8 +145,9 @@ public class CPBPuzzle
             }
             if (Char.IsDigit(activeString[i]) && activeString[i + 1] == '.')
             {
-                //found new move mark <num>.
-                currentTurn = (int)Char.GetNumericValue(activeString[i]);
+                //found new move mark <num>. ("<num>..." when Black moves next)
+                currentTurn = int.Parse(Regex.Match(activeString.Substring(0, i + 1), @"\d+$").Value);
+                isBlack = activeString[i + 2] == '.';
                 continue;
             } 
             if (activeString[i] == ' ')
@@ -189,16 +190,18 @@ public class CPBPuzzle
         foreach (string s in childrenStrings)
         {
 
-            CPBMoveList newRoot = parseMoveList(s, null);
+            // A variation has no result after its last move, so a space is put before its ')' to
+            // close that move.
+            CPBMoveList newRoot = parseMoveList(s.Insert(s.Length - 1, " "), null);
 
-            // Walks down the last-added line to the node matching the variation's first turn and
-            // colour, then attaches the alternatives to its parent as siblings.
+            // Walks down the main line, below the root, to the node matching the variation's first
+            // turn and colour, then attaches the alternatives to its parent as siblings.
             int targetDepth = newRoot.children[0].turnCount;
             
-            CPBMoveList currentNode = root;
+            CPBMoveList currentNode = root.children[0];
             while (currentNode.turnCount != targetDepth || currentNode.isBlack != newRoot.children[0].isBlack)
             {
-                currentNode = currentNode.children[currentNode.children.Count-1];
+                currentNode = currentNode.children[0];
             }
             
             foreach (CPBMoveList c in newRoot.children)

@@ -62,7 +62,7 @@ public class CPBPuzzleCheckboxes : MonoBehaviour
 
         float boxSize = rt.rect.height - (padding*2);
 
-        float xOffset = (rt.rect.width - (boxSize*CPBDefaults.numberOfPuzzlesPerMatch +(padding*CPBDefaults.numberOfPuzzlesPerMatch + 1)))/2;
+        float xOffset = (rt.rect.width - (boxSize*CPBDefaults.numberOfPuzzlesPerMatch +(padding*(CPBDefaults.numberOfPuzzlesPerMatch + 1))))/2;
        
         for (int i = 0; i < CPBDefaults.numberOfPuzzlesPerMatch; i++)
         {

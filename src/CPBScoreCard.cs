@@ -138,12 +138,11 @@ public class CPBScoreCard : MonoBehaviour {
             }
         }
 
-        // The week's best can only come from today's best, which is then written into today's
-        // slot.
+        // Today's best is always written into today's slot; the week's best is raised to it.
         if(weeksBest < todaysBest || reset) {
             weeksBest = todaysBest;
-            dateStringAndScore[todayString] = todaysBest;
         }
+        dateStringAndScore[todayString] = todaysBest;
 
         // Slot i is always rewritten as today minus i days, so the slots shift forward as days
         // pass.

@@ -118,7 +118,7 @@ public class GameTest : IDisposable
             (move.originColOrRow == '0' || p.tile.id.IndexOf(move.originColOrRow) >= 0) &&
             Legal(p).Contains(move.destID));
         Do("tap " + piece.tile.id, "tap " + move.destID);
-        if (move.charPawnChangeCode != '!' && move.charPawnChangeCode != '\0') Do("promote " + move.charPawnChangeCode);
+        if (move.charPawnChangeCode != '!') Do("promote " + move.charPawnChangeCode);
     }
 
     public string[] Legal(CPBPiece piece)

@@ -47,7 +47,7 @@ public class JobTests : GameTest
     {
         // The difficulty asked is forced to 1 until three games were played.
         SkillzCrossPlatform.difficulty = 3;
-        Frames(10);
+        Frames(20);
         scene.buttons["Play"].Press();
         EngineLoop.RunFrame(Step);
         Assert.True(scene.overlay.GetComponent<CPBOverlayDisplay>().loadingText.enabled);

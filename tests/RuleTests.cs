@@ -7,9 +7,10 @@ using Xunit;
 /// <summary>The rules the jobs rest on: moves, the PGN tree, scoring, the clock, bests, reports.</summary>
 public class RuleTests : GameTest
 {
-    string[] MovesOf(string fen, string square)
+    string[] MovesOf(string fen, string square, string movedLast = null)
     {
         LoadPuzzle(fen, "1. a3 *");
+        if (movedLast != null) Board.tiles[movedLast].piece.didMoveLast = true;
         return Legal(Board.tiles[square].piece).OrderBy(id => id).ToArray();
     }
 
@@ -21,14 +22,16 @@ public class RuleTests : GameTest
         Assert.Equal(new[] { "B3", "C2" }, MovesOf("4k3/8/8/8/8/8/2p5/N3K3 w - - 0 1", "A1"));
         Assert.Equal(new[] { "A1", "A3", "C1", "C3" }, MovesOf("4k3/8/8/8/8/2p5/1B6/4K3 w - - 0 1", "B2"));
         Assert.Equal(new[] { "A2", "A3", "A4", "A5", "A6", "A7", "A8", "B1", "C1", "D1" }, MovesOf("4k3/8/8/8/8/8/1P6/Q3K3 w - - 0 1", "A1"));
-        // Pawn: a blocked double step, a capture; Black takes en passant beside a white pawn.
+        // Pawn: a blocked double step, a capture; en passant only beside the pawn that moved last.
         Assert.Equal(new[] { "D3", "E3" }, MovesOf("4k3/8/8/8/4p3/3n4/4P3/4K3 w - - 0 1", "E2"));
         Assert.Equal(new[] { "E3", "E4" }, MovesOf("4k3/8/8/8/8/8/4P3/4K3 w - - 0 1", "E2"));
-        Assert.Equal(new[] { "D3", "E3" }, MovesOf("4k3/8/8/8/3pP3/8/8/4K3 b - - 0 1", "D4"));
-        // Castling: the king lands on G or C, never on its rook.
+        Assert.Equal(new[] { "D3" }, MovesOf("4k3/8/8/8/3pP3/8/8/4K3 b - - 0 1", "D4"));
+        Assert.Equal(new[] { "D3", "E3" }, MovesOf("4k3/8/8/8/3pP3/8/8/4K3 b - - 0 1", "D4", "E4"));
+        Assert.Equal(new[] { "D6", "E6" }, MovesOf("4k3/8/8/3pP3/8/8/8/4K3 w - - 0 1", "E5", "D5"));
+        // Castling: the king lands on G or C, never on its rook, and both sides are offered.
         Assert.Equal(new[] { "D1", "D2", "E2", "F1", "F2", "G1" }, MovesOf("4k3/8/8/8/8/8/8/4K2R w K - 0 1", "E1"));
-        Assert.Equal(new[] { "C1", "D1", "D2", "E2", "F1", "F2" }, MovesOf("4k3/8/8/8/8/8/8/R3K3 w Q - 0 1", "E1"));
-        Assert.Equal(new[] { "C8", "D7", "D8", "E7", "F7", "F8" }, MovesOf("r3k3/8/8/8/8/8/8/4K3 b q - 0 1", "E8"));
+        Assert.Equal(new[] { "C1", "D1", "D2", "E2", "F1", "F2", "G1" }, MovesOf("4k3/8/8/8/8/8/8/R3K2R w KQ - 0 1", "E1"));
+        Assert.Equal(new[] { "C8", "D7", "D8", "E7", "F7", "F8", "G8" }, MovesOf("r3k2r/8/8/8/8/8/8/4K3 b kq - 0 1", "E8"));
         // A rook pinned to its king keeps only the squares on the pinning line.
         Assert.Equal(new[] { "E3", "E4", "E5", "E6", "E7", "E8" }, MovesOf("4r2k/8/8/8/8/8/4R3/4K3 w - - 0 1", "E2"));
         Assert.Equal(new[] { "A5", "B4", "C3" }, MovesOf("7k/8/8/b7/8/8/3B4/4K3 w - - 0 1", "D2"));
@@ -52,13 +55,13 @@ public class RuleTests : GameTest
     [Fact]
     public void PgnMoveTree()
     {
-        CPBMoveList[] line = Line(Parse("4k3/8/8/8/8/8/8/4K3 w - - 0 1", "1. Nbd7 Kh8 2. R1e2 Kg8 3. exd5 Kh8 4. e8=Q+ Kg8 5. Qxf7# *", "9"));
-        Assert.Equal(('N', 'B', "D7", 1, false), (line[0].pieceCode, line[0].originColOrRow, line[0].destID, line[0].turnCount, line[0].isBlack));
+        CPBMoveList[] line = Line(Parse("4k3/8/8/8/8/8/8/4K3 w - - 0 1", "9. Nbd7 Kh8 10. R1e2 Kg8 11. exd5 Kh8 12. e8=Q+ Kg8 13. Qxf7# *", "9"));
+        Assert.Equal(('N', 'B', "D7", 9, false), (line[0].pieceCode, line[0].originColOrRow, line[0].destID, line[0].turnCount, line[0].isBlack));
         Assert.Equal(('K', "H8", true), (line[1].pieceCode, line[1].destID, line[1].isBlack));
-        Assert.Equal(('R', '1', "E2", 2), (line[2].pieceCode, line[2].originColOrRow, line[2].destID, line[2].turnCount));
+        Assert.Equal(('R', '1', "E2", 10), (line[2].pieceCode, line[2].originColOrRow, line[2].destID, line[2].turnCount));
         Assert.Equal(('p', 'E', "D5"), (line[4].pieceCode, line[4].originColOrRow, line[4].destID));
         Assert.Equal(('p', 'Q', "E8"), (line[6].pieceCode, line[6].charPawnChangeCode, line[6].destID));
-        Assert.Equal(('Q', '0', "F7", 5), (line[8].pieceCode, line[8].originColOrRow, line[8].destID, line[8].turnCount));
+        Assert.Equal(('Q', '0', "F7", 13), (line[8].pieceCode, line[8].originColOrRow, line[8].destID, line[8].turnCount));
         Assert.True(line[8].isPuzzleEnd);
         Assert.False(line[6].isPuzzleEnd);
 
@@ -68,12 +71,17 @@ public class RuleTests : GameTest
         Assert.True(line[2].isPuzzleEnd);
         Assert.Equal("G1", Line(Parse("4k3/8/8/8/8/8/8/4K2R w K - 0 1", "1. O-O# *"))[0].destID);
 
-        // Alternatives of the solving side, on the first move and on a later one.
-        CPBPuzzle first = Parse("6k1/5ppp/8/8/8/8/5PPP/R3R1K1 w - - 0 1", "1. Ra8# ( 1. Re8# ) *");
+        // Alternatives of the solving side, on the first move and on a later one, and of the reply.
+        CPBPuzzle first = Parse("6k1/5ppp/8/8/8/8/5PPP/R3R1K1 w - - 0 1", "1. Ra8# (1. Re8#) *");
         Assert.Equal(new[] { "Ra8#", "Re8#" }, first.currentMove.children.Select(c => c.originalCode));
-        CPBPuzzle later = Parse("8/5KPk/8/8/5N2/8/8/8 w - - 0 1", "1. g8=Q+ Kh6 2. Qg6# ( 2. Qg7# ) *", "3");
+        CPBPuzzle later = Parse("8/5KPk/8/8/5N2/8/8/8 w - - 0 1", "1. g8=Q+ (1. g8=R) Kh6 2. Qg6# ( 2. Qg7# ) *", "3");
+        Assert.Equal(new[] { "g8=Q+", "g8=R" }, later.currentMove.children.Select(c => c.originalCode));
         Assert.Equal(new[] { "Qg6#", "Qg7#" }, Line(later)[1].children.Select(c => c.originalCode));
         Assert.All(Line(later)[1].children, c => Assert.True(c.isPuzzleEnd));
+        CPBMoveList[] reply = Line(Parse("4r1k1/5Npp/8/8/2Q5/8/8/6K1 w - - 0 1", "1. Nh6+ Kh8 (1... Kf8 2. Qf7#) 2. Qg8+ Rxg8 3. Nf7# *", "5"));
+        Assert.Equal(new[] { "Kh8", "Kf8" }, reply[0].children.Select(c => c.originalCode));
+        CPBMoveList kf8 = reply[0].children[1];
+        Assert.Equal((true, "Qf7#", false, 2), (kf8.isBlack, kf8.children[0].originalCode, kf8.children[0].isBlack, kf8.children[0].turnCount));
     }
 
     [Fact]
@@ -86,6 +94,12 @@ public class RuleTests : GameTest
         int[] drops = new int[4];
         for (int i = 0; i < 4; i++) { combo.wrongMove(); drops[i] = combo.multiplier; }
         Assert.Equal(new[] { 3, 2, 1, 1 }, drops);
+        for (int i = 0; i < 7; i++) combo.correctMove();
+        combo.wrongMove();
+        combo.correctMove(); combo.correctMove();
+        int afterSeven = combo.multiplier;
+        combo.wrongMove();
+        Assert.Equal((2, 1), (afterSeven, combo.multiplier));
 
         LoadPuzzle("6k1/5ppp/8/8/8/8/5PPP/R5K1 w - - 0 1", "1. Ra8# *");
         Game.lastValidMoveTime = Time.time - 10;
@@ -137,6 +151,7 @@ public class RuleTests : GameTest
 
         card.updateBestScores(300);
         Assert.Equal(("300", "900", "1500"), (card.TodaysBestText.text, card.ThisWeeksBestText.text, card.AllTimeBestText.text));
+        Assert.Equal(300f, PlayerPrefs.GetFloat("DateScore-0"));
         card.updateBestScores(200);
         Assert.Equal("300", card.TodaysBestText.text);
         card.updateBestScores(1000);
