@@ -74,12 +74,12 @@ public class RuleTests : GameTest
         // Alternatives of the solving side, on the first move and on a later one, and of the reply.
         CPBPuzzle first = Parse("6k1/5ppp/8/8/8/8/5PPP/R3R1K1 w - - 0 1", "1. Ra8# (1. Re8#) *");
         Assert.Equal(new[] { "Ra8#", "Re8#" }, first.currentMove.children.Select(c => c.originalCode));
-        CPBPuzzle later = Parse("8/5KPk/8/8/5N2/8/8/8 w - - 0 1", "1. g8=Q+ (1. g8=R) Kh6 2. Qg6# ( 2. Qg7# ) *", "3");
-        Assert.Equal(new[] { "g8=Q+", "g8=R" }, later.currentMove.children.Select(c => c.originalCode));
+        CPBPuzzle later = Parse("8/5KPk/8/8/5N2/8/8/8 w - - 0 1", "1. g8=Q+ Kh6 2. Qg6# ( 2. Qg7# ) *", "3");
         Assert.Equal(new[] { "Qg6#", "Qg7#" }, Line(later)[1].children.Select(c => c.originalCode));
         Assert.All(Line(later)[1].children, c => Assert.True(c.isPuzzleEnd));
-        CPBMoveList[] reply = Line(Parse("4r1k1/5Npp/8/8/2Q5/8/8/6K1 w - - 0 1", "1. Nh6+ Kh8 (1... Kf8 2. Qf7#) 2. Qg8+ Rxg8 3. Nf7# *", "5"));
+        CPBMoveList[] reply = Line(Parse("4r1k1/5Npp/8/8/2Q5/8/8/6K1 w - - 0 1", "1. Nh6+ Kh8 (1... Kf8 2. Qf7#) 2. Qg8+ (2. Nf7+) Rxg8 3. Nf7# *", "5"));
         Assert.Equal(new[] { "Kh8", "Kf8" }, reply[0].children.Select(c => c.originalCode));
+        Assert.Equal(new[] { "Qg8+", "Nf7+" }, reply[1].children.Select(c => c.originalCode));
         CPBMoveList kf8 = reply[0].children[1];
         Assert.Equal((true, "Qf7#", false, 2), (kf8.isBlack, kf8.children[0].originalCode, kf8.children[0].isBlack, kf8.children[0].turnCount));
     }
