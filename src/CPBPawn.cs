@@ -73,7 +73,7 @@ public class CPBPawn : CPBPiece {
                     if(ci-1>=0) {
                         myPosID = cols[ci-1].ToString()+rows[ri];
                         aWhiteTile = board.tiles[myPosID];
-                        if(aWhiteTile.hasPiece && aWhiteTile.piece.didMoveLast && aWhiteTile.piece.isBlack!=isBlack) {
+                        if(aWhiteTile.hasPiece && aWhiteTile.piece.didMoveLast && aWhiteTile.piece.isBlack!=isBlack && aWhiteTile.piece.kind=="Pawn") {
                             myPosID = cols[ci-1].ToString()+rows[ri+1];
                             aWhiteTile = board.tiles[myPosID];
                             if(!aWhiteTile.hasPiece) {
@@ -86,7 +86,7 @@ public class CPBPawn : CPBPiece {
                     if(ci+1 < cols.Length) {
                         myPosID = cols[ci+1].ToString()+rows[ri];
                         aWhiteTile = board.tiles[myPosID];
-                        if(aWhiteTile.hasPiece && aWhiteTile.piece.didMoveLast && aWhiteTile.piece.isBlack!=isBlack) {
+                        if(aWhiteTile.hasPiece && aWhiteTile.piece.didMoveLast && aWhiteTile.piece.isBlack!=isBlack && aWhiteTile.piece.kind=="Pawn") {
                             myPosID = cols[ci+1].ToString()+rows[ri+1];
                             aWhiteTile = board.tiles[myPosID];
                             if(!aWhiteTile.hasPiece) {

@@ -28,6 +28,7 @@ public class RuleTests : GameTest
         Assert.Equal(new[] { "D3" }, MovesOf("4k3/8/8/8/3pP3/8/8/4K3 b - - 0 1", "D4"));
         Assert.Equal(new[] { "D3", "E3" }, MovesOf("4k3/8/8/8/3pP3/8/8/4K3 b - - 0 1", "D4", "E4"));
         Assert.Equal(new[] { "D6", "E6" }, MovesOf("4k3/8/8/3pP3/8/8/8/4K3 w - - 0 1", "E5", "D5"));
+        Assert.Equal(new[] { "E6" }, MovesOf("4k3/8/8/3nP3/8/8/8/4K3 w - - 0 1", "E5", "D5"));
         // Castling: the king lands on G or C, never on its rook, and both sides are offered.
         Assert.Equal(new[] { "D1", "D2", "E2", "F1", "F2", "G1" }, MovesOf("4k3/8/8/8/8/8/8/4K2R w K - 0 1", "E1"));
         Assert.Equal(new[] { "C1", "D1", "D2", "E2", "F1", "F2", "G1" }, MovesOf("4k3/8/8/8/8/8/8/R3K2R w KQ - 0 1", "E1"));
