@@ -206,13 +206,7 @@ public class CPBPuzzle
             
             foreach (CPBMoveList c in newRoot.children)
             {
-                if (currentNode.parent == null)
-                {
-                    c.giveParrent(currentNode);
-                }
-                else {
-                    c.giveParrent(currentNode.parent);
-                }
+                c.giveParrent(currentNode.parent);
             }
 
 
